@@ -18,8 +18,7 @@ public class Poolmanager : MonoBehaviour {
 			Effectset[i] = Playercontrols.Mee.EffectNew[i];
 		}
 		
-		// Only the first five effects are hidden here, so Effectset needs at least five slots.
-		for(int i=0;i<5;i++){
+		for(int i=0;i<Effectset.Length;i++){
 			Effectset[i].SetActive(false);
 		}
 		

@@ -23,7 +23,7 @@ public class Shootnow : MonoBehaviour {
 	}
 	
 	void ChangeBullet(){
-		Bulletobj.sprite = Bulletsprites[ Random.Range(0,Bulletsprites.Length-1)];
+		Bulletobj.sprite = Bulletsprites[ Random.Range(0,Bulletsprites.Length)];
 	}
 	
 	void Shootnowfunc(){

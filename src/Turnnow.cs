@@ -142,10 +142,8 @@ public class Turnnow : MonoBehaviour {
 			iTween.RotateTo(Playercontrols.Mee.Vehicle.gameObject,iTween.Hash("x",0,"z",0,"time",0.15f,"easetype","Linear"));
 			iTween.RotateTo(Playerobj,iTween.Hash("y",Rotationvalue-25,"time",Timetoturn/1.05f,"easetype","Linear"));	
 			iTween.RotateTo(Playerobj,iTween.Hash("y",Rotationvalue,"time",Timetoturn,"easetype","Linear"));	
-			// Resetplayer fires when the path ends. With the fixed 3 s turn, Changenow fires at 0
-			// s, ahead of the 2 s one from Cameffect.
+			// Resetplayer fires when the path ends.
 			Invoke("Resetplayer",Timetoturn);
-			Invoke("Changenow",Timetoturn-3);
 		}
 		
 		// Layers 1 and 9 stop colliding for the turn; Resetplayer restores this.

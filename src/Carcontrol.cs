@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Carcontrol : MonoBehaviour {
+
+	public CarParticles carParticles;
+	public float Maxspeed;
+}

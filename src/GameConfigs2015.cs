@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GameConfigs2015 : MonoBehaviour {
+
+	public static bool ShowAchievementsOnSignIn = true;
+	public static bool ShowLeaderBoardsOnSignIn = false;
+}
