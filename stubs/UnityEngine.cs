@@ -18,7 +18,7 @@ namespace UnityEngine {
 				Time.deltaTime = Time.fixedDeltaTime*Time.timeScale;
 				Time.time += Time.deltaTime;
 				foreach(var b in Live()) if(!b.woken) b.Wake();
-				foreach(var b in Live()) if(b.enabled && !b.started){ b.started = true; b.Call("Start"); }
+				foreach(var b in Live()) if(b.woken && b.enabled && !b.started){ b.started = true; b.Call("Start"); }
 				foreach(var b in Live()) if(b.enabled && b.started) b.Call("FixedUpdate");
 				foreach(var b in Live()) if(b.enabled && b.started) b.Call("Update");
 				foreach(var i in invokes.ToArray()){

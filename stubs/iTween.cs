@@ -107,9 +107,9 @@ public class iTween : MonoBehaviour {
 			else points = new[] { now, goal(now) };
 		}
 		float p = time <= 0 ? 1 : run/time;
-		object loop = args["looptype"];
-		if(loop != null && loop.ToString() == "loop") p %= 1;
-		else if(loop != null && loop.ToString() == "pingPong") p = 1 - Math.Abs(p % 2 - 1);
+		string loop = args["looptype"]?.ToString();
+		if(loop == "loop") p %= 1;
+		else if(loop == "pingPong") p = 1 - Math.Abs(p % 2 - 1);
 		else if(p >= 1 - 0.0001f){
 			set(points[points.Length - 1]);
 			Remove();

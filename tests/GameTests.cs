@@ -42,9 +42,13 @@ public class GameTests {
 		Engine.Run(0.3f);
 		Assert.InRange(menu.GetComponent<Renderer>().material.color.a, 0.1f, 0.9f);
 		Assert.Equal(0.06f, menu.PlayBtn.transform.localPosition.x, 3);
+		Engine.Run(1.1f);
+		float rest = menu.PlayBtn.transform.localPosition.x;
+		Engine.Run(0.5f);
+		Assert.Equal(rest, menu.PlayBtn.transform.localPosition.x);
 		var audio = menu.GetComponent<AudioSource>();
 		Assert.True(audio.isPlaying && audio.clip == menu.Clip1 && !audio.loop);
-		Engine.Run(13.8f);
+		Engine.Run(12.2f);
 		Assert.True(audio.isPlaying && audio.clip == menu.Clip2 && audio.loop);
 	}
 
