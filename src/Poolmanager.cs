@@ -23,7 +23,7 @@ public class Poolmanager : MonoBehaviour {
 		}
 		
 		Coinsset = new GameObject[20];
-		for(int i=0;i<20;i++){
+		for(int i=0;i<Coinsset.Length;i++){
 			Coinsset[i] = Instantiate(Coinsprefab,Vector3.zero,Quaternion.identity) as GameObject;
 			Coinsset[i].SetActive(false);
 		}
