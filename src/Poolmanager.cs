@@ -64,7 +64,7 @@ public class Poolmanager : MonoBehaviour {
 		Coinsset[Coincount].transform.position = pos;
 		Coinsset[Coincount].transform.eulerAngles = Rot;
 		Coinsset[Coincount].SetActive(true);					
-			iTween.MoveTo(Coinsset[Coincount].gameObject,iTween.Hash("position",Playercontrols.Mee._Collsionref.transform.position,"time",0.08f,"easetype","Linear","islocal",true));
+			iTween.MoveTo(Coinsset[Coincount],iTween.Hash("position",Playercontrols.Mee._Collsionref.transform.position,"time",0.08f,"easetype","Linear","islocal",true));
 			// Starts the effect at 0.07 s, just before the 0.08 s move to the player ends.
 			Invoke("Showcoineffect",0.07f);
 		}

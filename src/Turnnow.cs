@@ -53,7 +53,7 @@ public class Turnnow : MonoBehaviour {
 		
 		Movepos = new Vector3[Points.Length];
 		for(int i=0;i<Points.Length;i++){
-			Movepos[i] = Points[i].transform.position;
+			Movepos[i] = Points[i].position;
 		}
 		
 		// Markers are hidden at runtime. The camera object, each camera point, each path point and
@@ -129,7 +129,7 @@ public class Turnnow : MonoBehaviour {
 		Cameffect();
 		// Re-read here, not only in Start, so the path uses the points' current positions.
 		for(int i=0;i<Points.Length;i++){
-			Movepos[i] = Points[i].transform.position;
+			Movepos[i] = Points[i].position;
 		}
 		
 		if(Cameraobj){
@@ -285,7 +285,7 @@ public class Turnnow : MonoBehaviour {
 		// Children are taken in hierarchy order.
 		Movepos = new Vector3[AIpathpoints.transform.childCount];
 		foreach(Transform child in AIpathpoints.transform){
-			Movepos[i] = child.transform.position;
+			Movepos[i] = child.position;
 			i++;
 		}
 		
