@@ -102,9 +102,9 @@ public class Premenu : MonoBehaviour {
 		Prime31.GPGManager.userSignedOutEvent += CheckGoogleSignin;
 	}
 	
-	void HandleauthenticationFailedEvent (string obj)
+	void HandleauthenticationFailedEvent (string error)
 	{
-		Debug.Log("Authentication failed :: "+obj);
+		Debug.Log("Authentication failed :: "+error);
 		CheckGoogleSignin();
 	}
 	
