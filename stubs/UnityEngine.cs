@@ -200,17 +200,17 @@ namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
 		public Vector3 localPosition, localScale = new Vector3(1, 1, 1);
 		internal Vector3 localEuler;
-		Transform up;
+		Transform _parent;
 		List<Transform> children = new List<Transform>();
 
 		public Vector3 position {
-			get => up == null ? localPosition : up.position + localPosition;
-			set => localPosition = up == null ? value : value - up.position;
+			get => _parent == null ? localPosition : _parent.position + localPosition;
+			set => localPosition = _parent == null ? value : value - _parent.position;
 		}
 
 		public Vector3 eulerAngles {
-			get => up == null ? localEuler : up.eulerAngles + localEuler;
-			set => localEuler = up == null ? value : value - up.eulerAngles;
+			get => _parent == null ? localEuler : _parent.eulerAngles + localEuler;
+			set => localEuler = _parent == null ? value : value - _parent.eulerAngles;
 		}
 
 		public Quaternion rotation {
@@ -219,18 +219,18 @@ namespace UnityEngine {
 		}
 
 		public Transform parent {
-			get => up;
+			get => _parent;
 			set {
 				Vector3 p = position, e = eulerAngles;
-				if(up != null) up.children.Remove(this);
-				up = value;
-				if(up != null) up.children.Add(this);
+				if(_parent != null) _parent.children.Remove(this);
+				_parent = value;
+				if(_parent != null) _parent.children.Add(this);
 				position = p;
 				eulerAngles = e;
 			}
 		}
 
-		public Transform root => up == null ? this : up.root;
+		public Transform root => _parent == null ? this : _parent.root;
 		public int childCount => children.Count;
 
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
